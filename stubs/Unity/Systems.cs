@@ -154,7 +154,7 @@ namespace UnityEngine
     public static class LayerMask
     {
         /// <summary>The project's layer names by number, as in Unity's tag manager; a host adds its own.</summary>
-        public static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static readonly string[] layerNames = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }.Concat(new string[26]).ToArray();
 
         public static int NameToLayer(string name) => Array.IndexOf(layerNames, name);
 
