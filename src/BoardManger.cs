@@ -355,7 +355,8 @@ public class BoardManger : MonoBehaviour
 
         foreach (GameObject go in activeChessman)
         {
-            if (go.GetComponent<Chessman>().isWhite == isWhiteTurn)
+            // The king's own moves were checked above with the king rules, so it is not tested again.
+            if (go.GetComponent<Chessman>().isWhite == isWhiteTurn && go.GetComponent<Chessman>().GetType() != typeof(King))
             {
                 int a = go.GetComponent<Chessman>().CurrentX;
                 int b = go.GetComponent<Chessman>().CurrentY;
@@ -364,8 +365,9 @@ public class BoardManger : MonoBehaviour
                 isChecked(isWhiteTurn, Chessmans[a, b], null);
                 checkAllowedMoves(a, b, isSelecectedChessManKing);
                 // One own piece with a legal move is enough to rule out checkmate, so the search
-                // stops early. When the king was tapped, its own moves are rebuilt so the
-                // highlights show the king rather than the last piece tested.
+                // stops early. When the king was tapped, its own moves are rebuilt, with the enemy
+                // lists built again for the king, so the highlights show the king rather than the
+                // last piece tested.
                 if (allowedMoves.Count >= 1)
                 {
                     Debug.Log("allowedMoves" + allowedMoves.Count);
@@ -373,6 +375,7 @@ public class BoardManger : MonoBehaviour
                     if (isSelecectedChessManKing == true)
                     {
                         EmptyList(ref allowedMoves);
+                        isChecked(isWhiteTurn, Chessmans[x, y], tmp);
                         checkAllowedMoves(x, y, isSelecectedChessManKing);
                     }
                     return;
