@@ -300,10 +300,11 @@ namespace Example
             Set(mm, "skinMenu", skinMenu);
             Set(mm, "placeMenu", placeMenu);
             Set(mm, "colourOrSkin", colourOrSkin);
-            Set(mm, "youNameHolder", Label("You Name", colourOrSkin).gameObject);
-            Set(mm, "youIconHolder", Picture("You Icon", colourOrSkin).gameObject);
-            Set(mm, "opponentNameHolder", Label("Opponent Name", colourOrSkin).gameObject);
-            Set(mm, "opponentIconHolder", Picture("Opponent Icon", colourOrSkin).gameObject);
+            GameObject you = Ui("You", colourOrSkin), opponent = Ui("Opponent", colourOrSkin);
+            Set(mm, "youNameHolder", Label("You Name", you).gameObject);
+            Set(mm, "youIconHolder", Picture("You Icon", you).gameObject);
+            Set(mm, "opponentNameHolder", Label("Opponent Name", opponent).gameObject);
+            Set(mm, "opponentIconHolder", Picture("Opponent Icon", opponent).gameObject);
             Set(mm, "pyouNameHolder", Label("Player Name Tag", placeMenu).gameObject);
             Set(mm, "pyouIconHolder", Picture("Player Icon Tag", placeMenu).gameObject);
             Set(mm, "popponentNameHolder", Label("Opponent Name Tag", placeMenu).gameObject);
@@ -314,8 +315,8 @@ namespace Example
             Set(mm, "checkPanel", checkPanel);
             Set(mm, "addFriendButton", addFriend);
             Set(mm, "waitingText", waitingText);
-            Set(mm, "anim1", statePanel.AddComponent<Animator>());
-            Set(mm, "anim2", colourPanel.AddComponent<Animator>());
+            Set(mm, "anim1", you.AddComponent<Animator>());
+            Set(mm, "anim2", opponent.AddComponent<Animator>());
             Set(mm, "statePanel", statePanel);
             Set(mm, "colourPanel", colourPanel);
             Set(mm, "ss", ss);

@@ -1,0 +1,218 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using Photon.Pun;
+using Photon.Realtime;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Online play through the room server stand-in: this test's own scene is one player.</summary>
+    public class OnlineTests : SceneTest
+    {
+        readonly RoomServer server = new RoomServer(0);
+
+        public OnlineTests()
+        {
+            PhotonNetwork.PhotonServerSettings.AppSettings.Port = server.Port;
+            PlayerPrefs.SetString("PlayerName", "Ann");
+            Host.Reset();
+            Example.SceneBuilder.Load();
+            Do("wait 2.1");
+        }
+
+        public override void Dispose()
+        {
+            PhotonNetwork.Disconnect();
+            server.Dispose();
+            base.Dispose();
+        }
+
+        /// <summary>Runs this player's frames in real time until the condition holds.</summary>
+        static void Pump(Func<bool> until, double seconds = 25)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!until())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+                Host.Step(1f / 30f);
+                Thread.Sleep(33);
+            }
+        }
+
+        /// <summary>A bare peer of the room server, one JSON message a line.</summary>
+        sealed class Peer : IDisposable
+        {
+            readonly TcpClient client;
+            readonly StreamReader reader;
+            readonly StreamWriter writer;
+            public int actor;
+
+            public Peer(int port, string nick)
+            {
+                client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 5000 };
+                reader = new StreamReader(client.GetStream());
+                writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+                actor = (int)Ask(new JsonObject { ["op"] = "hello", ["nick"] = nick })["actor"];
+            }
+
+            public void Send(JsonObject m) => writer.WriteLine(m.ToJsonString());
+            public JsonObject Next() => JsonNode.Parse(reader.ReadLine()).AsObject();
+            public JsonObject Ask(JsonObject m)
+            {
+                Send(m);
+                return Next();
+            }
+            public void Dispose() => client.Close();
+        }
+
+        static JsonObject Op(string op, string room = null, int max = 2) => new JsonObject { ["op"] = op, ["room"] = room, ["max"] = max };
+
+        [Fact]
+        public void ServerJoinsAtRandomOnlyOpenRoomsWithSpace()
+        {
+            using Peer a = new Peer(server.Port, "a"), b = new Peer(server.Port, "b"), c = new Peer(server.Port, "c");
+            Assert.Equal(32760, (int)a.Ask(Op("joinRandom"))["code"]);
+            JsonObject created = a.Ask(Op("create"));
+            Assert.Equal("joined", (string)created["op"]);
+            Assert.False(string.IsNullOrEmpty((string)created["name"]));
+            JsonObject joined = b.Ask(Op("joinRandom"));
+            Assert.Equal((string)created["name"], (string)joined["name"]);
+            Assert.Equal(new[] { a.actor, b.actor }, joined["players"].AsArray().Select(p => (int)p["actor"]));
+            Assert.Equal(b.actor, (int)a.Next()["player"]["actor"]);
+            Assert.Equal("joinRandomFailed", (string)c.Ask(Op("joinRandom"))["op"]);
+
+            b.Send(new JsonObject { ["op"] = "rpc", ["to"] = a.actor, ["view"] = 1, ["method"] = "SendReady", ["args"] = new JsonArray() });
+            JsonObject rpc = a.Next();
+            Assert.Equal("SendReady", (string)rpc["method"]);
+            Assert.Equal(b.actor, (int)rpc["from"]);
+            b.Ask(Op("leave"));
+            Assert.Equal("playerLeft", (string)a.Next()["op"]);
+        }
+
+        [Fact]
+        public void ServerJoinsByNameOnlyRoomsThatStandOpenWithSpace()
+        {
+            using Peer a = new Peer(server.Port, "a"), b = new Peer(server.Port, "b"), c = new Peer(server.Port, "c");
+            a.Ask(Op("create", "Ann"));
+            Assert.Equal(32758, (int)b.Ask(Op("join", "Nobody"))["code"]);
+            a.Send(new JsonObject { ["op"] = "setOpen", ["open"] = false });
+            Thread.Sleep(200);
+            Assert.Equal(32764, (int)b.Ask(Op("join", "Ann"))["code"]);
+            Assert.Equal("joinRandomFailed", (string)b.Ask(Op("joinRandom"))["op"]);
+            a.Send(new JsonObject { ["op"] = "setOpen", ["open"] = true });
+            Thread.Sleep(200);
+            Assert.Equal("joined", (string)b.Ask(Op("join", "Ann"))["op"]);
+            Assert.Equal(32765, (int)c.Ask(Op("join", "Ann"))["code"]);
+            Assert.Equal(32766, (int)c.Ask(Op("create", "Ann"))["code"]);
+        }
+
+        [Fact]
+        public void FriendSearchCreatesARoomUnderOwnNameForTheFriendThenCancels()
+        {
+            Do("type FriendName Zed", "click FindFriend");
+            Pump(() => TextOf("Friend Waiting Text") == "Waiting for opponent");
+            Assert.Equal("Ann", PhotonNetwork.CurrentRoom.Name);
+            using Peer zed = new Peer(server.Port, "Zed");
+            Assert.Equal("joined", (string)zed.Ask(Op("join", "Ann"))["op"]);
+            Pump(() => TextOf("Friend Waiting Text").StartsWith("Opponent found"));
+            Assert.False(PhotonNetwork.CurrentRoom.IsOpen);
+
+            Do("click CancelFriend");
+            Pump(() => !PhotonNetwork.IsConnected);
+            Assert.False(Shown("Friend Waiting Panel"));
+            while ((string)zed.Next()["op"] != "playerLeft")
+            {
+            }
+        }
+
+        [Fact]
+        public void TwoPlayersFindEachOtherChooseReadyPlaceAndPlay()
+        {
+            string bobPrefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+            File.WriteAllLines(bobPrefs, new[] { "PlayerName\tBob", "PlayerPrefsIconKey\t3" });
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Example.SceneBuilder).Assembly.Location + "\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
+            };
+            start.Environment["PLAYERPREFS_FILE"] = bobPrefs;
+            start.Environment["PHOTON_PORT"] = server.Port.ToString();
+            StringBuilder bobOut = new StringBuilder();
+            using Process bob = Process.Start(start);
+            bob.OutputDataReceived += (s, e) => { lock (bobOut) bobOut.AppendLine(e.Data); };
+            bob.BeginOutputReadLine();
+            void Bob(params string[] lines) => Array.ForEach(lines, bob.StandardInput.WriteLine);
+            void BobSees(string text)
+            {
+                int from;
+                lock (bobOut) from = bobOut.Length;
+                Stopwatch every = Stopwatch.StartNew();
+                Pump(() =>
+                {
+                    if (every.ElapsedMilliseconds > 500) { Bob("screen"); every.Restart(); }
+                    lock (bobOut) return bobOut.ToString(from, bobOut.Length - from).Contains(text);
+                });
+            }
+            try
+            {
+                Do("click Online");
+                Pump(() => TextOf("Waiting Text") == "Waiting for opponent");
+                Bob("wait 2.2", "click Online");
+                Pump(() => TextOf("Waiting Text").StartsWith("Opponent found"));
+                Pump(() => Shown("Ready") || Shown("White"));
+                Assert.Equal("Bob", TextOf("Opponent Name"));
+                Assert.Equal("Owl", Get<UnityEngine.UI.Image>("Opponent Icon").sprite.name);
+                if (Shown("Ready"))
+                {
+                    Do("wait 0.1", "click SkinRight", "wait 1.2", "click Ready");
+                    BobSees("White: [button]");
+                    Bob("click Black");
+                }
+                else
+                {
+                    Do("click White");
+                    BobSees("Ready: [button]");
+                    Bob("click SkinRight", "wait 1.2", "click Ready");
+                }
+                Pump(() => Shown("Tap Info"));
+                Matchmaking mm = Get<Matchmaking>("Network Manager");
+                Assert.True(mm.white);
+                BobSees("Tap Info");
+                Bob("key F", "wait 0.3", "click JoinGame");
+                Do("key F", "click JoinGame");
+                Pump(() => Board.started && !Board.isSinglePlayer);
+                Assert.True(Board.isPlayerWhite);
+                Assert.Equal("Wood", Board.activeSkinName);
+
+                Move(4, 1, 4, 3);
+                BobSees("3 | .  .  .  .  P");
+                Bob(Tile(3, 6), Tile(3, 4), Tile(4, 3), Tile(3, 4));
+                Pump(() => Board.Chessmans[3, 4] != null);
+                Assert.False(Board.Chessmans[3, 4].isWhite);
+                Assert.True(Board.isWhiteTurn);
+                Move(4, 3, 3, 4);
+                BobSees("4 | .  .  .  P  .");
+                Assert.Equal(31, UnityEngine.Object.FindObjectsOfType<Chessman>().Length);
+
+                mm.AddOpponentToFriendList();
+                Assert.False(Shown("AddFriend"));
+                Assert.Equal("Bob", PlayerPrefs.GetString("friendName0"));
+                mm.Quit();
+                BobSees("Player Name: Bob");
+                Pump(() => Shown("Start Menu") && !PhotonNetwork.IsConnected);
+                Assert.Null(Board);
+            }
+            finally
+            {
+                bob.Kill();
+                File.Delete(bobPrefs);
+            }
+        }
+    }
+}
