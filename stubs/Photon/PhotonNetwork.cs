@@ -22,7 +22,6 @@ namespace Photon.Realtime
     {
         public int ActorNumber { get; internal set; }
         public string NickName { get; internal set; }
-        public bool IsLocal => ActorNumber == Photon.Pun.PhotonNetwork.localActor;
         public override string ToString() => $"#{ActorNumber} '{NickName}'";
     }
 
@@ -36,7 +35,6 @@ namespace Photon.Realtime
         internal readonly List<Player> players = new List<Player>();
         internal bool open = true;
         public string Name { get; internal set; }
-        public int MaxPlayers { get; internal set; }
         public int PlayerCount => players.Count;
 
         /// <summary>A closed room takes no one who joins at random or by name.</summary>
@@ -138,12 +136,9 @@ namespace Photon.Pun
         public virtual void OnConnectedToMaster() { }
         public virtual void OnDisconnected(DisconnectCause cause) { }
         public virtual void OnJoinedRoom() { }
-        public virtual void OnLeftRoom() { }
-        public virtual void OnCreateRoomFailed(short returnCode, string message) { }
         public virtual void OnJoinRoomFailed(short returnCode, string message) { }
         public virtual void OnJoinRandomFailed(short returnCode, string message) { }
         public virtual void OnPlayerEnteredRoom(Player newPlayer) { }
-        public virtual void OnPlayerLeftRoom(Player otherPlayer) { }
     }
 
     public static class PhotonNetwork
@@ -289,16 +284,12 @@ namespace Photon.Pun
                         targets.ForEach(t => t.OnDisconnected(cause));
                         break;
                     case "joined":
-                        room = new Room { Name = (string)m["name"], MaxPlayers = (int)m["max"], open = (bool)m["open"] };
+                        room = new Room { Name = (string)m["name"], open = (bool)m["open"] };
                         room.players.AddRange(m["players"].AsArray().Select(ToPlayer));
                         targets.ForEach(t => t.OnJoinedRoom());
                         break;
                     case "leftRoom":
                         room = null;
-                        targets.ForEach(t => t.OnLeftRoom());
-                        break;
-                    case "createFailed":
-                        targets.ForEach(t => t.OnCreateRoomFailed((short)(int)m["code"], (string)m["message"]));
                         break;
                     case "joinFailed":
                         targets.ForEach(t => t.OnJoinRoomFailed((short)(int)m["code"], (string)m["message"]));
@@ -312,9 +303,7 @@ namespace Photon.Pun
                         targets.ForEach(t => t.OnPlayerEnteredRoom(newPlayer));
                         break;
                     case "playerLeft":
-                        Player gone = room?.players.FirstOrDefault(p => p.ActorNumber == (int)m["actor"]);
-                        room?.players.Remove(gone);
-                        if (gone != null) targets.ForEach(t => t.OnPlayerLeftRoom(gone));
+                        room?.players.RemoveAll(p => p.ActorNumber == (int)m["actor"]);
                         break;
                     case "open":
                         if (room != null) room.open = (bool)m["open"];

@@ -67,12 +67,6 @@ namespace UnityEngine
             sceneToLoad = null;
         }
 
-        /// <summary>Runs frames of dt seconds for the given time.</summary>
-        public static void Run(float seconds, float dt = 1f / 30f)
-        {
-            for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt);
-        }
-
         /// <summary>Runs one frame: Start, Update, invokes, coroutines, end of frame, destroys.</summary>
         public static void Step(float dt)
         {

@@ -42,14 +42,11 @@ namespace UnityEngine
         public static void SetTouch(Vector2 position, TouchPhase phase)
         {
             touchList.Add(new Touch { position = position, phase = phase });
-            if (phase == TouchPhase.Began) SetMouseDown(position);
-        }
-
-        /// <summary>Host: the mouse button goes down this frame at the given screen point.</summary>
-        public static void SetMouseDown(Vector2 position)
-        {
-            mouseDown = true;
-            mousePosition = position;
+            if (phase == TouchPhase.Began)
+            {
+                mouseDown = true;
+                mousePosition = position;
+            }
         }
 
         /// <summary>Host: a key goes down this frame.</summary>
@@ -127,8 +124,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Transform transform => collider.transform;
     }
 
     public static class Physics
@@ -143,7 +138,7 @@ namespace UnityEngine
                 if (!box.enabled || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
                 if (box.Raycast(ray, out float d) && d <= maxDistance && (!found || d < hitInfo.distance))
                 {
-                    hitInfo = new RaycastHit { collider = box, distance = d, point = ray.GetPoint(d) };
+                    hitInfo = new RaycastHit { collider = box, distance = d };
                     found = true;
                 }
             }

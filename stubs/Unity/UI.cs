@@ -8,9 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     /// <summary>A call set up in the inspector: a method of a target with a fixed argument, or,
     /// where none is given, the event's own argument.</summary>
     [Serializable]
@@ -52,25 +49,13 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) => listeners.Add(call);
-        public void Invoke()
-        {
-            InvokePersistent(new object[0]);
-            foreach (UnityAction a in listeners.ToList()) a();
-        }
+        public void Invoke() => InvokePersistent(new object[0]);
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(new object[] { arg0 });
-            foreach (UnityAction<T0> a in listeners.ToList()) a(arg0);
-        }
+        public void Invoke(T0 arg0) => InvokePersistent(new object[] { arg0 });
     }
 }
 
@@ -98,10 +83,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public class PointerEventData
-    {
-        public Vector2 position { get; set; }
-    }
+    public class PointerEventData { }
 
     public interface IPointerClickHandler
     {
