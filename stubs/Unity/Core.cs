@@ -66,8 +66,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         /// <summary>A new object stands in the scene, as in Unity; Host.Prefab takes one out.</summary>
         public GameObject(string name)
         {
@@ -77,7 +75,6 @@ namespace UnityEngine
             Host.all.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal bool InScene => !destroyed && !transform.root.gameObject.prefab;
@@ -180,7 +177,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float resumeAt;
-        internal bool endOfFrame, done;
+        internal bool endOfFrame;
         internal int lastFrame;
     }
 

@@ -239,7 +239,6 @@ namespace UnityEngine
                         return;
                 }
             }
-            c.done = true;
             coroutines.Remove(c);
         }
     }
