@@ -474,10 +474,17 @@ public class BoardManger : MonoBehaviour
                         if (tempMan != null)
                         {
                             Debug.Log("Piece Taken");
-                            // Taking a king returns before the board, turn or network are updated.
+                            // Taking a king returns before the board is updated; the move still goes
+                            // online so the other board ends too. The turn passes first, as EndGame
+                            // names the side to move as the loser.
                             if (tempMan.GetType() == typeof(King)) // taking the king ends the game
                             {
                                 Debug.Log("End Game");
+                                isWhiteTurn = !isWhiteTurn;
+                                if (trueMove == 0)
+                                {
+                                    mm.TurnTaken(isWhiteTurn, selectedChessman.id, x, y);
+                                }
                                 EndGame();
                                 return;
                             }

@@ -130,6 +130,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TakingAKingEndsTheGameWithTheTakerAsWinner()
+        {
+            StartSinglePlayer();
+            // The white king walks up to take a pawn that only the black king guards.
+            Move(4, 1, 4, 2); Move(4, 6, 4, 4);
+            Move(4, 0, 4, 1); Move(4, 7, 4, 6);
+            Move(4, 1, 3, 2); Move(4, 6, 4, 5);
+            Move(3, 2, 4, 3); Move(0, 6, 0, 5);
+            Move(4, 3, 4, 4);
+            Assert.False(Shown("End Game"));
+            Move(4, 5, 4, 4);
+            Assert.True(Shown("End Game"));
+            Assert.Equal("Black Won", TextOf("Winner Text"));
+        }
+
+        [Fact]
         public void KeysAndStartButtonsStartTheGame()
         {
             Do("wait 2.1", "click Play", "click SinglePlayer", "click Place", "key F", "wait 0.1");
