@@ -24,11 +24,12 @@ namespace Example
         /// <summary>The Nth active object of that name; the name may end in a number that picks among several.</summary>
         static GameObject Find(string name)
         {
-            List<GameObject> found = Host.SceneObjects().Where(g => g.activeInHierarchy && g.name == name).ToList();
+            IEnumerable<GameObject> Named(string n) => Host.SceneObjects().Where(g => g.activeInHierarchy && g.name == n);
+            List<GameObject> found = Named(name).ToList();
             string[] parts = name.Split(' ');
-            if (found.Count == 0 && parts.Length > 1 && int.TryParse(parts[^1], out int n))
+            if (found.Count == 0 && parts.Length > 1 && int.TryParse(parts[^1], out int index))
             {
-                return Host.SceneObjects().Where(g => g.activeInHierarchy && g.name == string.Join(" ", parts[..^1])).ElementAtOrDefault(n);
+                return Named(string.Join(" ", parts[..^1])).ElementAtOrDefault(index);
             }
             if (found.Count == 0) Debug.Log("No active object named " + name);
             return found.FirstOrDefault();

@@ -74,7 +74,7 @@ namespace UnityEngine
             Time.time += dt;
             Time.frameCount++;
             BeforeUpdate?.Invoke();
-            List<Behaviour> behaviours = LiveBehaviours();
+            Behaviour[] behaviours = Object.FindObjectsOfType<Behaviour>();
             foreach (Behaviour b in behaviours.Where(b => !b.started))
             {
                 if (!b.started && b.isActiveAndEnabled && !b.destroyed)
@@ -114,9 +114,6 @@ namespace UnityEngine
                 builders[name]();
             }
         }
-
-        static List<Behaviour> LiveBehaviours()
-            => SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
 
         static void DestroyNow(Object o)
         {
