@@ -149,6 +149,17 @@ namespace Example
                 }
                 if (parts.Any(x => x != null)) sb.Append(go.name).Append(": ").Append(string.Join(" ", parts.Where(x => x != null))).Append('\n');
             }
+            ARTapToPlace tapToPlace = UnityEngine.Object.FindObjectOfType<ARTapToPlace>();
+            if (tapToPlace != null)
+            {
+                GameObject indicator = tapToPlace.placementIndicator;
+                sb.Append(indicator.activeSelf ? $"Placement indicator at {indicator.transform.position}\n" : "Placement indicator hidden\n");
+            }
+            PlaceOnPlane placeOnPlane = UnityEngine.Object.FindObjectOfType<PlaceOnPlane>();
+            if (placeOnPlane != null)
+            {
+                sb.Append(placeOnPlane.spawnedObject == null ? "Nothing placed yet\n" : $"Placed object at {placeOnPlane.spawnedObject.transform.position}\n");
+            }
             BoardManger bm = UnityEngine.Object.FindObjectOfType<BoardManger>();
             if (bm != null && bm.Chessmans != null)
             {

@@ -1,5 +1,5 @@
-// The host's part: starts the scene, reads commands from standard input on their own thread and
-// runs frames in real time, applying each command at the next frame.
+// The host's part: starts the game's scene, or with the argument ar the placement scripts' scene, reads
+// commands from standard input on their own thread and runs frames in real time, applying each command at the next frame.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace Example
 {
     public static class Program
     {
-        public static void Main()
+        public static void Main(string[] args)
         {
             BlockingCollection<string> lines = new BlockingCollection<string>();
             new Thread(() =>
@@ -22,7 +22,8 @@ namespace Example
             }) { IsBackground = true }.Start();
 
             UnityEngine.Debug.Log(Commands.Help);
-            SceneBuilder.Load();
+            if (args.Length > 0 && args[0] == "ar") SceneBuilder.LoadPlacement();
+            else SceneBuilder.Load();
             Stopwatch clock = Stopwatch.StartNew();
             double last = 0;
             IEnumerator<bool> command = null;

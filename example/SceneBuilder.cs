@@ -21,6 +21,7 @@ namespace Example
     public static class SceneBuilder
     {
         public const string SceneName = "Main";
+        public const string PlacementSceneName = "Placement";
         public const int ChessPlaneLayer = 8;
         public static readonly string[] SkinNames = { "Classic", "Wood", "Marble" };
         public static readonly string[] IconNames = { "Cat", "Dog", "Fox", "Owl" };
@@ -29,6 +30,9 @@ namespace Example
 
         /// <summary>Registers the scene with the engine stand-in and builds it.</summary>
         public static void Load() => Host.LoadScene(SceneName, Build);
+
+        /// <summary>Registers and builds the placement scripts' scene instead of the game's.</summary>
+        public static void LoadPlacement() => Host.LoadScene(PlacementSceneName, BuildPlacement);
 
         static GameObject Obj(string name, GameObject parent = null, bool active = true)
         {
@@ -108,11 +112,9 @@ namespace Example
             return board;
         }
 
-        public static void Build()
+        /// <summary>AR: the session, the origin with its managers and its camera looking down, and the detected floor.</summary>
+        static GameObject BuildAr()
         {
-            LayerMask.layerNames[ChessPlaneLayer] = "ChessPlane";
-
-            // AR: the session, the origin with its managers and camera, and the detected floor.
             Obj("AR Session").AddComponent<ARSession>();
             GameObject origin = Obj("AR Session Origin");
             origin.AddComponent<ARSessionOrigin>();
@@ -123,6 +125,22 @@ namespace Example
             cam.transform.SetPositionAndRotation(new Vector3(0, 10, 0), Quaternion.Euler(90, 0, 0));
             cam.AddComponent<Camera>();
             Obj("Floor").AddComponent<ARPlane>().size = new Vector2(30, 40);
+            return origin;
+        }
+
+        /// <summary>The placement scripts' own scene: PlaceOnPlane places a blank object where the floor is
+        /// tapped, and ARTapToPlace shows an indicator where the screen centre meets the floor.</summary>
+        public static void BuildPlacement()
+        {
+            BuildAr().AddComponent<PlaceOnPlane>().placedPrefab = Prefab("Placed Object");
+            Obj("Tap To Place").AddComponent<ARTapToPlace>().placementIndicator = Obj("Placement Indicator");
+        }
+
+        public static void Build()
+        {
+            LayerMask.layerNames[ChessPlaneLayer] = "ChessPlane";
+
+            BuildAr();
             GameObject indicator = Obj("Placement Indicator");
             Obj("Indicator Visual", indicator);
             indicator.AddComponent<PlacementIndicator>();

@@ -310,6 +310,7 @@ public class Matchmaking : MonoBehaviourPunCallbacks
     public void SetSinglePlayerModeInfo()
     {
         white = true;
+        iconInt = PlayerPrefs.GetInt("PlayerPrefsIconKey");
         pyouTurn.SetActive(true);
         popponentTurn.SetActive(false);
         popponentIconHolder.GetComponent<Image>().sprite = pni.GetIcon(iconInt);

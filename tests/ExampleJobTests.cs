@@ -154,7 +154,10 @@ namespace Tests
         [Fact]
         public void SinglePlayerGameEndsInCheckmateAndQuitReloadsTheScene()
         {
+            PlayerPrefs.SetInt("PlayerPrefsIconKey", 1);
             StartSinglePlayer();
+            Assert.Equal("Dog", Get<Image>("Player Icon Tag").sprite.name);
+            Assert.Equal("Dog", Get<Image>("Opponent Icon Tag").sprite.name);
             Move(5, 1, 5, 2); Move(4, 6, 4, 4);
             Move(6, 1, 6, 3); Move(3, 7, 7, 3);
             Assert.Equal("Black Won", TextOf("Winner Text"));
@@ -187,27 +190,18 @@ namespace Tests
         public void TapToPlaceAndPlaceOnPlaneWorkOnASceneOfTheirOwn()
         {
             Host.Reset();
-            GameObject cam = new GameObject("Camera") { tag = "MainCamera" };
-            cam.transform.SetPositionAndRotation(new Vector3(0, 10, 0), Quaternion.Euler(90, 0, 0));
-            cam.AddComponent<Camera>();
-            GameObject floor = new GameObject("Floor");
-            floor.AddComponent<ARPlane>();
-            GameObject origin = new GameObject("Origin");
-            origin.AddComponent<ARSessionOrigin>();
-            origin.AddComponent<ARRaycastManager>();
-            PlaceOnPlane place = origin.AddComponent<PlaceOnPlane>();
-            place.placedPrefab = Host.Prefab(new GameObject("Cube"));
-            GameObject indicator = new GameObject("Indicator");
-            new GameObject("Tap To Place").AddComponent<ARTapToPlace>().placementIndicator = indicator;
+            Example.SceneBuilder.LoadPlacement();
+            GameObject indicator = GameObject.Find("Placement Indicator");
+            PlaceOnPlane place = Object.FindObjectOfType<PlaceOnPlane>();
 
             Do("tap 636 960");
             Assert.True(indicator.activeSelf && indicator.transform.position == new Vector3(0, 0, 0));
             Assert.True(place.spawnedObject.transform.position == new Vector3(2, 0, 0));
             Do("tap 540 1008");
             Assert.True(place.spawnedObject.transform.position == new Vector3(0, 0, 1));
-            Assert.Single(Host.SceneObjects(), g => g.name == "Cube(Clone)");
+            Assert.Single(Host.SceneObjects(), g => g.name == "Placed Object(Clone)");
 
-            floor.SetActive(false);
+            GameObject.Find("Floor").SetActive(false);
             Do("wait 0.1");
             Assert.False(indicator.activeSelf);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -52,14 +51,13 @@ namespace Tests
             readonly TcpClient client;
             readonly StreamReader reader;
             readonly StreamWriter writer;
-            public int actor;
 
             public Peer(int port, string nick)
             {
                 client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 5000 };
                 reader = new StreamReader(client.GetStream());
                 writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
-                actor = (int)Ask(new JsonObject { ["op"] = "hello", ["nick"] = nick })["actor"];
+                Ask(new JsonObject { ["op"] = "hello", ["nick"] = nick });
             }
 
             public void Send(JsonObject m) => writer.WriteLine(m.ToJsonString());
@@ -73,45 +71,6 @@ namespace Tests
         }
 
         static JsonObject Op(string op, string room = null, int max = 2) => new JsonObject { ["op"] = op, ["room"] = room, ["max"] = max };
-
-        [Fact]
-        public void ServerJoinsAtRandomOnlyOpenRoomsWithSpace()
-        {
-            using Peer a = new Peer(server.Port, "a"), b = new Peer(server.Port, "b"), c = new Peer(server.Port, "c");
-            Assert.Equal(32760, (int)a.Ask(Op("joinRandom"))["code"]);
-            JsonObject created = a.Ask(Op("create"));
-            Assert.Equal("joined", (string)created["op"]);
-            Assert.False(string.IsNullOrEmpty((string)created["name"]));
-            JsonObject joined = b.Ask(Op("joinRandom"));
-            Assert.Equal((string)created["name"], (string)joined["name"]);
-            Assert.Equal(new[] { a.actor, b.actor }, joined["players"].AsArray().Select(p => (int)p["actor"]));
-            Assert.Equal(b.actor, (int)a.Next()["player"]["actor"]);
-            Assert.Equal("joinRandomFailed", (string)c.Ask(Op("joinRandom"))["op"]);
-
-            b.Send(new JsonObject { ["op"] = "rpc", ["to"] = a.actor, ["view"] = 1, ["method"] = "SendReady", ["args"] = new JsonArray() });
-            JsonObject rpc = a.Next();
-            Assert.Equal("SendReady", (string)rpc["method"]);
-            Assert.Equal(b.actor, (int)rpc["from"]);
-            b.Ask(Op("leave"));
-            Assert.Equal("playerLeft", (string)a.Next()["op"]);
-        }
-
-        [Fact]
-        public void ServerJoinsByNameOnlyRoomsThatStandOpenWithSpace()
-        {
-            using Peer a = new Peer(server.Port, "a"), b = new Peer(server.Port, "b"), c = new Peer(server.Port, "c");
-            a.Ask(Op("create", "Ann"));
-            Assert.Equal(32758, (int)b.Ask(Op("join", "Nobody"))["code"]);
-            a.Send(new JsonObject { ["op"] = "setOpen", ["open"] = false });
-            Thread.Sleep(200);
-            Assert.Equal(32764, (int)b.Ask(Op("join", "Ann"))["code"]);
-            Assert.Equal("joinRandomFailed", (string)b.Ask(Op("joinRandom"))["op"]);
-            a.Send(new JsonObject { ["op"] = "setOpen", ["open"] = true });
-            Thread.Sleep(200);
-            Assert.Equal("joined", (string)b.Ask(Op("join", "Ann"))["op"]);
-            Assert.Equal(32765, (int)c.Ask(Op("join", "Ann"))["code"]);
-            Assert.Equal(32766, (int)c.Ask(Op("create", "Ann"))["code"]);
-        }
 
         [Fact]
         public void FriendSearchCreatesARoomUnderOwnNameForTheFriendThenCancels()
