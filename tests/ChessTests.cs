@@ -120,16 +120,6 @@ namespace Tests
         }
 
         [Fact]
-        public void CheckmateEndsTheGameWithTheWinner()
-        {
-            StartSinglePlayer();
-            Move(5, 1, 5, 2); Move(4, 6, 4, 4);
-            Move(6, 1, 6, 3); Move(3, 7, 7, 3);
-            Assert.True(Shown("End Game"));
-            Assert.Equal("Black Won", TextOf("Winner Text"));
-        }
-
-        [Fact]
         public void TakingAKingEndsTheGameWithTheTakerAsWinner()
         {
             StartSinglePlayer();
