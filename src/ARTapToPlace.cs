@@ -36,9 +36,9 @@ public class ARTapToPlace : MonoBehaviour
     }
     void UpdatePlacementPose()
     {
-        // Casts from the viewport centre (0.5, 0.5), so the indicator follows where the camera
-        // points.
-        var screenCenter = Camera.current.ViewportToScreenPoint(new Vector3(0.5f, 0.5f));
+        // Casts from the main camera's viewport centre (0.5, 0.5), so the indicator follows where
+        // the camera points.
+        var screenCenter = Camera.main.ViewportToScreenPoint(new Vector3(0.5f, 0.5f));
         var hits = new List<ARRaycastHit>();
         arRaycast.Raycast(screenCenter, hits, UnityEngine.XR.ARSubsystems.TrackableType.Planes);
         // Only plane hits count. With none, the old pose is kept but the indicator is hidden.

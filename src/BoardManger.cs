@@ -363,7 +363,7 @@ public class BoardManger : MonoBehaviour
                 // Each own piece rebuilds the enemy lists with itself as the selected chessman,
                 // because isChecked only adds the checker's square for non-kings.
                 isChecked(isWhiteTurn, Chessmans[a, b], null);
-                checkAllowedMoves(a, b, isSelecectedChessManKing);
+                checkAllowedMoves(a, b, false);
                 // One own piece with a legal move is enough to rule out checkmate, so the search
                 // stops early. When the king was tapped, its own moves are rebuilt, with the enemy
                 // lists built again for the king, so the highlights show the king rather than the

@@ -120,8 +120,8 @@ public class Matchmaking : MonoBehaviourPunCallbacks
 
         if (PhotonNetwork.IsConnected)
         {
-            //We're already connected (because we want to play again!)
-            PhotonNetwork.JoinRandomRoom();
+            //We're already connected (because we want to play again!), so join as on connecting
+            OnConnectedToMaster();
         } 
         else
         {
@@ -172,12 +172,12 @@ public class Matchmaking : MonoBehaviourPunCallbacks
         Debug.Log($"Disconncted due to: {cause}");
     }
 
-    //Called if you try to connect to a room that doesn't exist
+    //Called if you try to connect to a room that doesn't exist; the new room is hidden from random searches
     public override void OnJoinRoomFailed(short returnCode, string message)
     {
         Debug.Log("Friend not waiting, create new room");
         Debug.Log(PhotonNetwork.NickName);
-        PhotonNetwork.CreateRoom(PhotonNetwork.NickName, new RoomOptions { MaxPlayers = playersAllowed });
+        PhotonNetwork.CreateRoom(PhotonNetwork.NickName, new RoomOptions { MaxPlayers = playersAllowed, IsVisible = false });
     }
 
     public override void OnJoinRandomFailed(short returnCode, string message)

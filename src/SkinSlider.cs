@@ -106,17 +106,16 @@ public class SkinSlider : MonoBehaviour
                     skinSelected = 1;
                     foreach (GameObject p in panels)
                     {
-                        // Each panel shifts by one width from its current offsetMin. A swipe
-                        // during an animation starts from a midway position and leaves the panels
-                        // misaligned.
-                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, p.GetComponent<RectTransform>().offsetMin - new Vector2(buffer, 0)));
+                        // Each panel slides from where it stands to its place for the selected
+                        // skin, so a swipe during an animation still ends one width apart.
+                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, new Vector2((panels.IndexOf(p) - skinSelected) * buffer, 0)));
                     }
                     break;
                 case 1:
                     skinSelected = 2;
                     foreach (GameObject p in panels)
                     {
-                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, p.GetComponent<RectTransform>().offsetMin - new Vector2(buffer, 0)));
+                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, new Vector2((panels.IndexOf(p) - skinSelected) * buffer, 0)));
                     }
                     break;
 
@@ -130,14 +129,14 @@ public class SkinSlider : MonoBehaviour
                     skinSelected = 0;
                     foreach (GameObject p in panels)
                     {
-                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, p.GetComponent<RectTransform>().offsetMin + new Vector2(buffer, 0)));
+                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, new Vector2((panels.IndexOf(p) - skinSelected) * buffer, 0)));
                     }
                     break;
                 case 2:
                     skinSelected = 1;
                     foreach (GameObject p in panels)
                     {
-                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, p.GetComponent<RectTransform>().offsetMin + new Vector2(buffer, 0)));
+                        StartCoroutine(LerpPanel(p.GetComponent<RectTransform>(), p.GetComponent<RectTransform>().offsetMin, new Vector2((panels.IndexOf(p) - skinSelected) * buffer, 0)));
                     }
                     break;
 

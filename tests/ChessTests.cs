@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -117,6 +118,38 @@ namespace Tests
             Assert.Empty(Highlighted());
             Do(Tile(4, 7));
             Assert.Empty(Highlighted());
+        }
+
+        /// <summary>Leaves only the pieces that stand on the given tiles, each moved to its new tile.</summary>
+        static void Arrange(params (int x, int y, int toX, int toY)[] keep)
+        {
+            List<GameObject> active = (List<GameObject>)typeof(BoardManger).GetField("activeChessman", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Board);
+            Chessman[,] old = Board.Chessmans;
+            Board.Chessmans = new Chessman[8, 8];
+            active.Clear();
+            foreach ((int x, int y, int toX, int toY) in keep)
+            {
+                Chessman piece = old[x, y];
+                old[x, y] = null;
+                piece.SetPosition(toX, toY);
+                Board.Chessmans[toX, toY] = piece;
+                active.Add(piece.gameObject);
+            }
+            foreach (Chessman piece in old) if (piece) Object.Destroy(piece.gameObject);
+        }
+
+        [Fact]
+        public void TappingTheCheckedKingLeavesOtherPiecesTheirBlock()
+        {
+            StartSinglePlayer();
+            // White king h1 checked by a rook on a1, a rook on a2 covers g2 and h2; only the knight
+            // on h3 can answer, by blocking on g1.
+            Arrange((4, 0, 7, 0), (6, 0, 7, 2), (0, 7, 0, 0), (7, 7, 0, 1), (4, 7, 5, 4));
+            Do(Tile(7, 0));
+            Assert.False(Shown("End Game"));
+            Assert.Empty(Highlighted());
+            Do(Tile(7, 2));
+            Assert.Equal(new[] { "6,0" }, Highlighted());
         }
 
         [Fact]

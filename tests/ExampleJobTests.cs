@@ -99,7 +99,7 @@ namespace Tests
             Assert.Equal(new[] { 0f, 800f, 1600f }, Offsets());
             Do("click SkinRight", "wait 0.5");
             Assert.InRange(Offsets()[1], 1f, 799f);
-            Do("wait 0.7", "swipe 900 900 300 950", "wait 1.2");
+            Do("swipe 900 900 300 950", "wait 1.2");
             Assert.Equal(new[] { -1600f, -800f, 0f }, Offsets());
             Do("click SkinRight", "wait 1.2", "swipe 300 900 500 900", "wait 1.2");
             Assert.Equal(new[] { -1600f, -800f, 0f }, Offsets());

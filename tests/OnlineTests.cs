@@ -73,11 +73,14 @@ namespace Tests
         static JsonObject Op(string op, string room = null, int max = 2) => new JsonObject { ["op"] = op, ["room"] = room, ["max"] = max };
 
         [Fact]
-        public void FriendSearchCreatesARoomUnderOwnNameForTheFriendThenCancels()
+        public void FriendSearchCreatesAHiddenRoomUnderOwnNameThenCancelsAndJoinsAFriend()
         {
             Do("type FriendName Zed", "click FindFriend");
             Pump(() => TextOf("Friend Waiting Text") == "Waiting for opponent");
             Assert.Equal("Ann", PhotonNetwork.CurrentRoom.Name);
+            using Peer eve = new Peer(server.Port, "Eve");
+            Assert.Equal("joinRandomFailed", (string)eve.Ask(Op("joinRandom"))["op"]);
+            eve.Ask(new JsonObject { ["op"] = "create", ["room"] = "Eve", ["max"] = 2, ["visible"] = false });
             using Peer zed = new Peer(server.Port, "Zed");
             Assert.Equal("joined", (string)zed.Ask(Op("join", "Ann"))["op"]);
             Pump(() => TextOf("Friend Waiting Text").StartsWith("Opponent found"));
@@ -89,6 +92,13 @@ namespace Tests
             while ((string)zed.Next()["op"] != "playerLeft")
             {
             }
+
+            // Already connected, a friend search joins the friend's room.
+            PhotonNetwork.ConnectUsingSettings();
+            Pump(() => PhotonNetwork.IsConnected);
+            Do("type FriendName Eve", "click FindFriend");
+            Pump(() => PhotonNetwork.InRoom);
+            Assert.Equal("Eve", PhotonNetwork.CurrentRoom.Name);
         }
 
         [Fact]

@@ -28,6 +28,8 @@ namespace Photon.Realtime
     public class RoomOptions
     {
         public int MaxPlayers;
+        /// <summary>A hidden room is joined by name only, never at random.</summary>
+        public bool IsVisible = true;
     }
 
     public class Room
@@ -233,7 +235,7 @@ namespace Photon.Pun
         /// <summary>A null name lets the server make one.</summary>
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
         {
-            Send(new JsonObject { ["op"] = "create", ["room"] = roomName, ["max"] = roomOptions?.MaxPlayers ?? 0 });
+            Send(new JsonObject { ["op"] = "create", ["room"] = roomName, ["max"] = roomOptions?.MaxPlayers ?? 0, ["visible"] = roomOptions?.IsVisible ?? true });
             return IsConnected;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Photon's room server: a small server on loopback holding rooms (name, most players,
-// open flag, players in join order) and passing RPCs between their players. One JSON message a
+// open and visible flags, players in join order) and passing RPCs between their players. One JSON message a
 // line. Run the Photon project to start it. Not Photon's code.
 using System;
 using System.Collections.Generic;
@@ -30,6 +30,7 @@ namespace Photon.Realtime
             public string name;
             public int max;
             public bool open = true;
+            public bool visible = true;
             public readonly List<Peer> players = new List<Peer>();
         }
 
@@ -120,7 +121,7 @@ namespace Photon.Realtime
                     Send(peer, new JsonObject { ["op"] = "connected", ["actor"] = peer.actor });
                     break;
                 case "joinRandom":
-                    ServerRoom free = rooms.FirstOrDefault(r => r.open && (r.max == 0 || r.players.Count < r.max) && r.players.All(p => p != peer));
+                    ServerRoom free = rooms.FirstOrDefault(r => r.open && r.visible && (r.max == 0 || r.players.Count < r.max) && r.players.All(p => p != peer));
                     if (free == null) Send(peer, Fail("joinRandomFailed", NoRandomMatchFound, "No match found"));
                     else Join(peer, free);
                     break;
@@ -134,7 +135,7 @@ namespace Photon.Realtime
                     if (named != null) Send(peer, Fail("createFailed", GameIdAlreadyExists, "A game with the specified id already exist."));
                     else
                     {
-                        ServerRoom room = new ServerRoom { name = name ?? Guid.NewGuid().ToString(), max = (int)m["max"] };
+                        ServerRoom room = new ServerRoom { name = name ?? Guid.NewGuid().ToString(), max = (int)m["max"], visible = (bool)m["visible"] };
                         rooms.Add(room);
                         Join(peer, room);
                     }

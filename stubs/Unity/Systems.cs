@@ -72,7 +72,6 @@ namespace UnityEngine
         public float orthographicSize = 20f;
 
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
-        public static Camera current => main;
 
         public Ray ScreenPointToRay(Vector3 pos)
         {
