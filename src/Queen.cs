@@ -15,22 +15,20 @@ public class Queen : Chessman {
     public override List<Move> PossibleMove(Chessman cm, List<Chessman> cms)
     {
         Move up = new Move();
-        Move upright = new Move();
+        Move left = new Move();
         Move upleft = new Move();
         Move down = new Move();
         Move downright = new Move();
         Move downleft = new Move();
-        Move left = new Move();
         Move right = new Move();
+        Move upright = new Move();
         List<Move> movesList = new List<Move>();
-        right.moveName = "upRight";
+        upright.moveName = "upRight";
         upleft.moveName = "upLeft";
         downright.moveName = "downRight";
         downleft.moveName = "downLeft";
-        // The Move labels do not match the variable names: left holds the +X ray and upright holds
-        // the -X ray. Go by the loops, not the names.
-        left.moveName = "Right";
-        upright.moveName = "Left";
+        right.moveName = "Right";
+        left.moveName = "Left";
         up.moveName = "Up";
         down.moveName = "Down";
 
@@ -48,7 +46,7 @@ public class Queen : Chessman {
             if (moveChess == null)
             {
                 Vector3 newMove = new Vector3(i, 0, CurrentY);
-                left.moves.Add(newMove);
+                right.moves.Add(newMove);
             }
             else
             {
@@ -57,18 +55,18 @@ public class Queen : Chessman {
                 if (cms != null && cms.Contains(moveChess))
                 {
                     Vector3 newMove = new Vector3(i, 0, CurrentY);
-                    left.moves.Add(newMove);
-                    left.willBeChecking = true;
+                    right.moves.Add(newMove);
+                    right.willBeChecking = true;
                 }
                 // An enemy square is a capture; an enemy King marks the ray as giving check.
                 if (moveChess.isWhite != isWhite)
                 {
                     if (moveChess.GetType() == typeof(King))
                     {
-                        left.isChecking = true;
+                        right.isChecking = true;
                     }
                     Vector3 newMove = new Vector3(i, 0, CurrentY);
-                    left.moves.Add(newMove);
+                    right.moves.Add(newMove);
                 }
                 // Passing through cm lets the ray count squares behind the moving piece, as if it
                 // had already left them.
@@ -89,24 +87,24 @@ public class Queen : Chessman {
             if (moveChess == null)
             {
                 Vector3 newMove = new Vector3(j, 0, CurrentY);
-                upright.moves.Add(newMove);
+                left.moves.Add(newMove);
             }
             else
             {
                 if (cms != null && cms.Contains(moveChess))
                 {
                     Vector3 newMove = new Vector3(j, 0, CurrentY);
-                    upright.moves.Add(newMove);
-                    upright.willBeChecking = true;
+                    left.moves.Add(newMove);
+                    left.willBeChecking = true;
                 }
                 if (moveChess.isWhite != isWhite)
                 {
                     if (moveChess.GetType() == typeof(King))
                     {
-                        upright.isChecking = true;
+                        left.isChecking = true;
                     }
                     Vector3 newMove = new Vector3(j, 0, CurrentY);
-                    upright.moves.Add(newMove);
+                    left.moves.Add(newMove);
                 }
                 if (moveChess != cm)
                     break;
@@ -234,24 +232,24 @@ public class Queen : Chessman {
             if (moveChess == null)
             {
                 Vector3 newMove = new Vector3(o, 0, p);
-                right.moves.Add(newMove);
+                upright.moves.Add(newMove);
             }
             else
             {
                 if (cms != null && cms.Contains(moveChess))
                 {
                     Vector3 newMove = new Vector3(o, 0, p);
-                    right.moves.Add(newMove);
-                    right.willBeChecking = true;
+                    upright.moves.Add(newMove);
+                    upright.willBeChecking = true;
                 }
                 if (isWhite != moveChess.isWhite)
                 {
                     if (moveChess.GetType() == typeof(King))
                     {
-                        right.isChecking = true;
+                        upright.isChecking = true;
                     }
                     Vector3 newMove = new Vector3(o, 0, p);
-                    right.moves.Add(newMove);
+                    upright.moves.Add(newMove);
                 }
                 if (moveChess != cm)
                     break;
@@ -331,12 +329,12 @@ public class Queen : Chessman {
         };
         movesList.Add(up);
         movesList.Add(upleft);
-        movesList.Add(upright);
+        movesList.Add(left);
         movesList.Add(downleft);
         movesList.Add(down);
         movesList.Add(downright);
-        movesList.Add(left);
         movesList.Add(right);
+        movesList.Add(upright);
         // Iterates from the back so RemoveAt does not shift indices that are still to be checked.
         for (int index = movesList.Count - 1; index >= 0; index--)
         {

@@ -11,15 +11,14 @@ public class Rook : Chessman
     {
         Move left = new Move();
         Move right = new Move();
-        Move up = new Move();
         Move down = new Move();
+        Move up = new Move();
         List<Move> movesList = new List<Move>();
 
         right.moveName = "Right";
         left.moveName = "Left";
-        // The labels are swapped: down holds the +Y ray and up holds the -Y ray.
-        down.moveName = "Up";
-        up.moveName = "Down";
+        up.moveName = "Up";
+        down.moveName = "Down";
 
         //Right
         int i = CurrentX;
@@ -107,23 +106,23 @@ public class Rook : Chessman
             if (moveChess == null)
             {
                 Vector3 newMove = new Vector3(CurrentX, 0, k);
-                down.moves.Add(newMove);
+                up.moves.Add(newMove);
             }
             else
             {
                 if (cms != null && cms.Contains(moveChess))
                 {
                     Vector3 newMove = new Vector3(CurrentX, 0, k);
-                    down.moves.Add(newMove);
-                    down.willBeChecking = true;
+                    up.moves.Add(newMove);
+                    up.willBeChecking = true;
                 }
                 if (moveChess.isWhite != isWhite)
                 {
                     Vector3 newMove = new Vector3(CurrentX, 0, k);
-                    down.moves.Add(newMove);
+                    up.moves.Add(newMove);
                     if (moveChess.GetType() == typeof(King))
                     {
-                        down.isChecking = true;
+                        up.isChecking = true;
                     }
                 }
                 if (moveChess != cm)
@@ -143,23 +142,23 @@ public class Rook : Chessman
             if (moveChess == null)
             {
                 Vector3 newMove = new Vector3(CurrentX, 0, l);
-                up.moves.Add(newMove);
+                down.moves.Add(newMove);
             }
             else
             {
                 if (cms != null && cms.Contains(moveChess))
                 {
                     Vector3 newMove = new Vector3(CurrentX, 0, l);
-                    up.moves.Add(newMove);
-                    up.willBeChecking = true;
+                    down.moves.Add(newMove);
+                    down.willBeChecking = true;
                 }
                 if (moveChess.isWhite != isWhite)
                 {
                     Vector3 newMove = new Vector3(CurrentX, 0, l);
-                    up.moves.Add(newMove);
+                    down.moves.Add(newMove);
                     if (moveChess.GetType() == typeof(King))
                     {
-                        up.isChecking = true;
+                        down.isChecking = true;
                     }
                 }
                 if (moveChess != cm)
@@ -169,8 +168,8 @@ public class Rook : Chessman
 
         movesList.Add(right);
         movesList.Add(left);
-        movesList.Add(down);
         movesList.Add(up);
+        movesList.Add(down);
         // Iterates backwards so removals leave the indices still to be checked unchanged.
         for (int index = movesList.Count - 1; index >= 0; index--)
         {
