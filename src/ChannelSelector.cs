@@ -17,7 +17,7 @@ public class ChannelSelector : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         // Looks up the first ChatGui in the scene on every click, so one must exist.
-        ChatGui chatCam = GameObject.FindObjectOfType<ChatGui>();
-        chatCam.ShowChannel(this.Channel);
+        ChatGui chatGui = GameObject.FindObjectOfType<ChatGui>();
+        chatGui.ShowChannel(this.Channel);
     }
 }

@@ -496,10 +496,10 @@ public class Matchmaking : MonoBehaviourPunCallbacks
         StartCoroutine(WaitForSeconds(7,2));
     }
 
-    IEnumerator WaitForSeconds(int i, int j)
+    IEnumerator WaitForSeconds(int step, int seconds)
     {
-        yield return new WaitForSeconds(j);
-        switch(i){
+        yield return new WaitForSeconds(seconds);
+        switch(step){
             case 0: //Tell players about animations
                 colourOrSkin.SetActive(true);
                 waitingStatusPanel.SetActive(false);

@@ -8,12 +8,12 @@ public class Pawn : Chessman
     {
         Chessman c, c2; //Stores the chessman we encounter
         
-        Move m = new Move(); //General move
-        m.moveName = "Forward";
-        Move m2 = new Move();
-        m2.moveName = "ForwardLeft";
-        Move m3 = new Move();
-        m3.moveName = "ForwardRight";
+        Move forward = new Move(); //General move
+        forward.moveName = "Forward";
+        Move forwardLeft = new Move();
+        forwardLeft.moveName = "ForwardLeft";
+        Move forwardRight = new Move();
+        forwardRight.moveName = "ForwardRight";
 
         List<Move> moves = new List<Move>();
     
@@ -32,19 +32,19 @@ public class Pawn : Chessman
                 if (cms != null)
                 {
                     move = new Vector3(CurrentX - 1, 0, CurrentY + 1);
-                    m2.moves.Add(move);
-                    m2.willBeChecking = true;
+                    forwardLeft.moves.Add(move);
+                    forwardLeft.willBeChecking = true;
                 }
                 //If there is a chessman on the left top and it's not white add it to the moves
                 if (c != null && !c.isWhite)
                 {
                     move = new Vector3(CurrentX - 1, 0, CurrentY + 1);
-                    m2.moves.Add(move);
+                    forwardLeft.moves.Add(move);
 
                     //If the chess type is a king on the tile - 'Check'
                     if (c.GetType() == typeof(King))
                     {
-                        m2.isChecking = true;
+                        forwardLeft.isChecking = true;
                     }
                 }
             }
@@ -58,19 +58,19 @@ public class Pawn : Chessman
                 if (cms != null)
                 {
                     move = new Vector3(CurrentX + 1, 0, CurrentY + 1);
-                    m3.moves.Add(move);
-                    m3.willBeChecking = true;
+                    forwardRight.moves.Add(move);
+                    forwardRight.willBeChecking = true;
                 }
                 //If there is a chessman on the right top and it's not white add it to the moves
                 if (c != null && !c.isWhite)
                 {
                     move = new Vector3(CurrentX + 1, 0, CurrentY + 1);
-                    m3.moves.Add(move);
+                    forwardRight.moves.Add(move);
 
                     //If the chess type is a king on the tile - 'Check'
                     if (c.GetType() == typeof(King))
                     {
-                        m3.isChecking = true;
+                        forwardRight.isChecking = true;
                     }
                 }
             }
@@ -82,7 +82,7 @@ public class Pawn : Chessman
                 if (c == null)
                 {
                     move = new Vector3(CurrentX, 0, CurrentY + 1);
-                    m.moves.Add(move);
+                    forward.moves.Add(move);
                 }
             }
             if (CurrentY == 1)
@@ -94,7 +94,7 @@ public class Pawn : Chessman
                 if (c == null && c2 == null)
                 {
                     move = new Vector3(CurrentX, 0, CurrentY + 2);
-                    m.moves.Add(move);
+                    forward.moves.Add(move);
                 }
             }
         }
@@ -109,14 +109,14 @@ public class Pawn : Chessman
                 if (cms != null)
                 {
                     move = new Vector3(CurrentX - 1, 0, CurrentY - 1);
-                    m2.moves.Add(move);
-                    m2.willBeChecking = true;
+                    forwardLeft.moves.Add(move);
+                    forwardLeft.willBeChecking = true;
                 }
                 if(c != null && c.isWhite){
                     move = new Vector3(CurrentX - 1, 0, CurrentY - 1);
-                    m2.moves.Add(move);
+                    forwardLeft.moves.Add(move);
                     if (c.GetType() == typeof(King)){
-                        m2.isChecking = true;
+                        forwardLeft.isChecking = true;
 
                     }
                 }
@@ -129,14 +129,14 @@ public class Pawn : Chessman
                 if (cms != null)
                 {
                     move = new Vector3(CurrentX + 1, 0, CurrentY - 1);
-                    m3.moves.Add(move);
-                    m3.willBeChecking = true;
+                    forwardRight.moves.Add(move);
+                    forwardRight.willBeChecking = true;
                 }
                 if(c != null && c.isWhite){
                     move = new Vector3(CurrentX + 1, 0, CurrentY - 1);
-                    m3.moves.Add(move);
+                    forwardRight.moves.Add(move);
                     if (c.GetType() == typeof(King)){
-                        m3.isChecking = true;
+                        forwardRight.isChecking = true;
 
                     }
                 }
@@ -148,7 +148,7 @@ public class Pawn : Chessman
                 if (c == null)
                 {
                     move = new Vector3(CurrentX, 0, CurrentY - 1);
-                    m.moves.Add(move);
+                    forward.moves.Add(move);
                 }
             }
             if (CurrentY == 6)
@@ -159,14 +159,14 @@ public class Pawn : Chessman
                 if (c == null && c2 == null)
                 {
                     move = new Vector3(CurrentX, 0, CurrentY - 2);
-                    m.moves.Add(move);
+                    forward.moves.Add(move);
                 }
             }
         }
         
-        moves.Add(m);
-        moves.Add(m2);
-        moves.Add(m3);
+        moves.Add(forward);
+        moves.Add(forwardLeft);
+        moves.Add(forwardRight);
 
         //Sometimes there may be a mixed list of full and empty move lists, we want to remove these
         for (int i = moves.Count - 1; i >= 0; i--)
