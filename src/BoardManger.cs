@@ -293,7 +293,7 @@ public class BoardManger : MonoBehaviour
     /// king at x, y, then looks for any own piece with a legal move. If none has one and the king
     /// is checked, the game ends as checkmate.
     /// </summary>
-    private void kingStartTurnCheck(int x, int y, bool isSelecectedChessManKing)
+    private void kingStartTurnCheck(int x, int y, bool isSelectedChessmanKing)
     {
         int i, j;
         List<Chessman> tmp = new List<Chessman>();
@@ -372,11 +372,11 @@ public class BoardManger : MonoBehaviour
                 {
                     Debug.Log("allowedMoves" + allowedMoves.Count);
 
-                    if (isSelecectedChessManKing == true)
+                    if (isSelectedChessmanKing == true)
                     {
                         EmptyList(ref allowedMoves);
                         isChecked(isWhiteTurn, Chessmans[x, y], tmp);
-                        checkAllowedMoves(x, y, isSelecectedChessManKing);
+                        checkAllowedMoves(x, y, isSelectedChessmanKing);
                     }
                     return;
                 }
@@ -720,7 +720,7 @@ public class BoardManger : MonoBehaviour
     /// </summary>
     private Vector3 GetTileCenter(int x, int y) // simply returns positional information of gameobject
     {
-        TileOffSet = TileSize / 2 + 0;
+        TileOffSet = TileSize / 2;
         Vector3 tmp = transform.position;
         tmp.x += TileSize * x + TileOffSet;
         tmp.z += TileSize * y + TileOffSet;

@@ -40,7 +40,7 @@ public class SkinSlider : MonoBehaviour
     public IEnumerator SetGridWidth()
     {
         yield return new WaitForEndOfFrame();
-        buffer = textForBuffer.GetComponent<RectTransform>().sizeDelta.x;
+        buffer = textForBuffer.sizeDelta.x;
         Debug.Log(buffer);
         // Panel i is offset by i times the width; with a width of 400, panel 2 sits at 800.
         for (int i = 1; i < panels.Count; i++)
